@@ -22,7 +22,7 @@ public class Mayor : MonoBehaviour
     public static float EntitySpawnDelay
     {
         // Int Random.Range excludes the maximum, so the delay is 2 to 6 seconds.
-        get { return 5 + Random.Range(-3, 3); }
+        get { return 5 + Random.Range(-3, 2); }
     }
 
     private void Awake()
