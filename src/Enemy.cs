@@ -228,6 +228,14 @@ public class Enemy : LivingEntity
         else
         {
             ResetDestination();
+
+            // After the fight health shows over a living enemy again and its colliders come back.
+            Healthbar.gameObject.SetActive(!Dead);
+
+            foreach (Collider c in _colls)
+            {
+                c.enabled = true;
+            }
         }
 
         _isFighting = fight;

@@ -231,6 +231,8 @@ public class JobTests
 
         scene.StandBy(enemy);
         FightManager.Instance.StartFight(false);
+        Assert.True(enemy.GetComponent<Collider>().enabled);
+        Assert.True(enemy.Healthbar.gameObject.activeSelf);
         CityScene.Run(CityScene.FrameTime);
         Assert.Equal(scene.Player.transform.position, Agent(enemy).destination);
     }
@@ -290,6 +292,7 @@ public class JobTests
         Assert.Equal(health, scene.Player.Health);
         CityScene.Run(CityScene.FrameTime);
         Assert.False(FightManager.Instance.IsFight);
+        Assert.False(enemy.Healthbar.gameObject.activeSelf);
     }
 
     [Fact]
