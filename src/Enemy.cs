@@ -165,6 +165,12 @@ public class Enemy : LivingEntity
     {
         base.Die();
 
+        // A dead enemy is no longer a possible fighter.
+        if (FightManager.Instance)
+        {
+            FightManager.Instance.RemoveFighterFromList(this);
+        }
+
         // The non-trigger colliders switched off for the fight come back on so the ragdoll can
         // collide.
         foreach (Collider c in _colls)

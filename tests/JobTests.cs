@@ -213,6 +213,21 @@ public class JobTests
         Assert.Equal(0f, scene.Player.Health);
         Assert.Equal(2f, Agent(other).speed);
         Assert.Equal(Waypoints(scene.District)[1].Position, Agent(other).destination);
+
+        // An enemy killed while chasing outside a fight leaves the next fight to a living one.
+        scene = Started(true);
+        Enemy dead = (Enemy)CityScene.Entities(scene.District)[0];
+        Enemy living = (Enemy)CityScene.Entities(scene.District)[1];
+        scene.Player.transform.position = new Vector3(10f, 0f, 0f);
+        CityScene.Run(CityScene.FrameTime);
+        dead.TakeDamage(30f);
+        CityScene.Run(2f);
+        dead.Tform.position = scene.Player.transform.position;
+        living.Tform.position = new Vector3(11f, 0f, 0f);
+        CityScene.Run(2f);
+        Assert.True(FightManager.Instance.IsFight);
+        Assert.True(Agent(living).isStopped);
+        Assert.True(scene.Player.Health < 100f);
     }
 
     [Fact]
