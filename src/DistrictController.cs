@@ -50,9 +50,9 @@ public class DistrictController : BaseDistrict
     protected override GameObject GetEntityToSpawn()
     {
         GameObject entityToSpawn;
-        float percentageSpawnerEnemy = Random.value;
+        float spawnRoll = Random.value;
         // Roughly 40% of spawns are enemies and 60% are citizens.
-        if (percentageSpawnerEnemy >= 0.6f)
+        if (spawnRoll >= 0.6f)
         {
             entityToSpawn = Mayor.Instance.EnemyPrefabs[Random.Range(0, Mayor.Instance.EnemyPrefabs.Length)];
         }

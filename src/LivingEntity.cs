@@ -89,9 +89,9 @@ public class LivingEntity : DistrictEntity, IDamagable
         else
         {
             // Int range excludes 3, so one of three damage sounds plays.
-            int aggroIndex = Random.Range(0, 3);
+            int soundIndex = Random.Range(0, 3);
             SoundManager.SoundName sn;
-            switch (aggroIndex)
+            switch (soundIndex)
             {
                 case 0:
                     sn = SoundManager.SoundName.EnemyDamaged1;
